@@ -1,7 +1,6 @@
 using Aircraft.UI;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using UnityEngine.Purchasing;
 
 /// <summary>

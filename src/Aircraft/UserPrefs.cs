@@ -123,7 +123,7 @@ namespace Aircraft
     private bool _requireSavingToCloud;
     private static bool _isSaving = false;
     private static bool _isLoading = false;
-    public BombType SpecialBomb;
+    public BombType SpecialBomb = BombType.None;
 
     public UserPrefs()
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Aircraft.UI
 {
     /// <summary>
-    /// Builds one button per bomb type except Base from a hidden template and keeps a single one
+    /// Builds one button per bomb type except Base and None from a hidden template and keeps a single one
     /// selected, mirrored into UserPrefs.SpecialBomb.
     /// </summary>
     public class BombSelectionView : MonoBehaviour
@@ -37,14 +37,13 @@ namespace Aircraft.UI
 
             foreach (BombType type in bombTypes)
             {
-                if (type == BombType.Base)
+                if (type == BombType.Base || type == BombType.None)
                     continue;
 
                 var go = NGUITools.AddChild(Grid.gameObject, BombSample);
                 go.SetActive(true);
                 var bView = go.GetComponent<BombButtonView>();
-                // Indexes BombsAmount directly, so every non-Base type must have an entry or this
-                // throws, unlike the guarded lookup above.
+                // Indexes BombsAmount directly, so every type left here must have an entry.
                 bView.Initialize(type, userPrefs.BombsAmount[type]);
                 _views.Add(bView);
                 var btn = go.GetComponent<UIButton>();

@@ -45,6 +45,8 @@ namespace Aircraft.UI
         {
             CreateTerrainSelection();
             CreateEraSelection();
+            CreateBombSelection();
+            CreatePlaneSelection();
 
             EventDelegate.Set(AddBombsButton.onClick, AddBombs);
             EventDelegate.Set(StartButton.onClick, StartGame);
@@ -52,8 +54,6 @@ namespace Aircraft.UI
             EventDelegate.Set(AddFuelButton.onClick, AddFuel);
 
             UpdateFlights();
-            // Start never builds the bomb or plane grids, so AddBombs has no active toggle in
-            // group 3 unless one exists elsewhere.
             AdsManager.ShowInterstitial();
         }
 

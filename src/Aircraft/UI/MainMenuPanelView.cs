@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Common;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -128,12 +128,12 @@ namespace Aircraft.UI
         void InitalizeProperties()
         {
             int currentIdx = 0;
-            // The sample row is reused as the first view. With a None value skipped, the enum's
-            // other values must fill exactly the 3 slots.
+            // The sample row is reused as the view of the first property (Armor), so copies are
+            // made for the others, None skipped, to fill exactly the 3 slots.
             PropertyViews[currentIdx++] = PropertyViewSample;
             foreach (PlaneProperty prop in Enum.GetValues(typeof (PlaneProperty)))
             {
-                if (prop == PlaneProperty.None)
+                if (prop == PlaneProperty.None || prop == PlaneProperty.Armor)
                 {
                     continue;
                 }

@@ -1,0 +1,10 @@
+namespace Aircraft
+{
+    public enum PlaneProperty
+    {
+        Armor = 0,
+        Fuel,
+        Speed,
+        None
+    }
+}

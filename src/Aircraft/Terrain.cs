@@ -1,0 +1,10 @@
+namespace Aircraft
+{
+    /// <summary>
+    /// The name is the terrain scene's.
+    /// </summary>
+    public enum Terrain
+    {
+        Autumn
+    }
+}
