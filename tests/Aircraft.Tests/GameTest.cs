@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using Aircraft;
+using Aircraft.UI;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Aircraft.Tests
+{
+    /// <summary>
+    /// Each test starts a new run of the game: a new data folder, no objects, fresh progress.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected GameTest()
+        {
+            World.Register();
+            Engine.Reset();
+            Engine.DataPath = Path.Combine(Path.GetTempPath(), "aircraft-tests", Guid.NewGuid().ToString("N"));
+            PlayerPrefs.Reload();
+            UserPrefs.Clear();
+            PoolManager.Clear();
+            MainMenuPanelView.RequireAds = false;
+            MainMenuPanelView.RequireShop = false;
+            Utils.InternetChecked = false;
+            Debug.Quiet = true;
+        }
+
+        public void Dispose()
+        {
+            Assert.Empty(Engine.Errors);
+            Engine.Reset();
+            Directory.Delete(Engine.DataPath, true);
+        }
+
+        protected static UserPrefs Prefs { get { return UserPrefs.Instance; } }
+
+        /// <summary>Starts the game in a scene and lets its first frames run.</summary>
+        protected static void Start(string scene)
+        {
+            Engine.Start(scene);
+            Engine.Run(0.1f);
+        }
+
+        protected static void Press(string name)
+        {
+            var said = "";
+            Host.Screen.Execute("press " + name, text => said = text);
+            Assert.StartsWith("==", said);
+        }
+
+        protected static void Set(string name, string value)
+        {
+            var said = "";
+            Host.Screen.Execute("set " + name + " " + value, text => said = text);
+            Assert.StartsWith("==", said);
+        }
+
+        protected static string Screen { get { return Host.Screen.Show(); } }
+
+        protected static string Text(string name)
+        {
+            return Engine.SceneObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<UILabel>()).First(l => l).text;
+        }
+
+        protected static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+    }
+}
