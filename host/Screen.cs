@@ -14,6 +14,9 @@ namespace Host
     /// </summary>
     public static class Screen
     {
+        /// <summary>The game runs this long after a press, so what it starts is seen.</summary>
+        public const float PressTime = 0.5f;
+
         public const string Help = "Commands: press NAME[#N] | set NAME[#N] VALUE | wait SECONDS | show | quit";
 
         static IEnumerable<GameObject> Visible()
@@ -58,8 +61,9 @@ namespace Host
                 {
                     var title = go.GetComponentsInChildren<UILabel>().Select(l => l.text).FirstOrDefault(t => t != "");
                     var icon = go.GetComponentsInChildren<UISprite>().Select(s => s.spriteName).FirstOrDefault(n => !string.IsNullOrEmpty(n));
-                    text.AppendLine(string.Format("[{0}]{1}{2}{3}", Name(go, buttons), title == null ? "" : " " + title,
-                        icon == null ? "" : " {" + icon + "}", button.isEnabled ? "" : " (disabled)"));
+                    var toggle = go.GetComponent<UIToggle>();
+                    text.AppendLine(string.Format("[{0}]{1}{2}{3}{4}", Name(go, buttons), title == null ? "" : " " + title,
+                        icon == null ? "" : " {" + icon + "}", button.isEnabled ? "" : " (disabled)", toggle && toggle.value ? " (on)" : ""));
                 }
                 else if (label && (go.transform.parent == null || !go.transform.parent.GetComponent<UIButton>()))
                     text.AppendLine(Name(go, labelled) + ": " + label.text);
@@ -108,7 +112,7 @@ namespace Host
                         return true;
                     }
                     button.SendMessage("OnClick");
-                    Engine.Step();
+                    Engine.Run(PressTime);
                     break;
                 case "set":
                     var target = words.Length < 3 ? null : Find(words[1], Visible());

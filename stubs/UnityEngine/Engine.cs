@@ -82,6 +82,7 @@ namespace UnityEngine
             SceneManager.ClearHandlers();
             Time.time = 0;
             Time.timeScale = 1;
+            Application.IsQuitting = false;
             _fixedTime = 0;
         }
 
@@ -314,7 +315,7 @@ namespace UnityEngine
         /// <summary>A built player, not the editor; a test may say otherwise.</summary>
         public static bool isEditor { get; set; }
         public static int targetFrameRate { get; set; }
-        public static bool IsQuitting { get; private set; }
+        public static bool IsQuitting { get; internal set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static SystemLanguage systemLanguage

@@ -62,9 +62,21 @@ namespace Aircraft.Tests
 
         protected static string Screen { get { return Host.Screen.Show(); } }
 
-        protected static string Text(string name)
+        /// <summary>The text of the n-th shown label of that name.</summary>
+        protected static string Text(string name, int n = 1)
         {
-            return Engine.SceneObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<UILabel>()).First(l => l).text;
+            return Engine.SceneObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<UILabel>()).Where(l => l).ElementAt(n - 1).text;
+        }
+
+        /// <summary>The text shown on a button.</summary>
+        protected static string Title(string button)
+        {
+            return Engine.SceneObjects.First(g => g.name == button && g.activeInHierarchy).GetComponentInChildren<UILabel>().text;
+        }
+
+        protected static bool Shows(string name)
+        {
+            return Engine.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
         }
 
         protected static T Find<T>() where T : UnityEngine.Object
