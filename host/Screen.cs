@@ -33,6 +33,13 @@ namespace Host
                     yield return g;
         }
 
+        static bool InButton(GameObject go)
+        {
+            for (var t = go.transform.parent; t != null; t = t.parent)
+                if (t.GetComponent<UIButton>()) return true;
+            return false;
+        }
+
         public static List<UIButton> Buttons()
         {
             return Visible().Select(g => g.GetComponent<UIButton>()).Where(b => b).ToList();
@@ -59,13 +66,14 @@ namespace Host
                 var input = go.GetComponent<UIInput>();
                 if (button)
                 {
-                    var title = go.GetComponentsInChildren<UILabel>().Select(l => l.text).FirstOrDefault(t => t != "");
+                    var texts = go.GetComponentsInChildren<UILabel>().Select(l => l.text).Where(t => t != "").ToList();
+                    var title = texts.Count == 0 ? null : string.Join(" | ", texts);
                     var icon = go.GetComponentsInChildren<UISprite>().Select(s => s.spriteName).FirstOrDefault(n => !string.IsNullOrEmpty(n));
                     var toggle = go.GetComponent<UIToggle>();
                     text.AppendLine(string.Format("[{0}]{1}{2}{3}{4}", Name(go, buttons), title == null ? "" : " " + title,
                         icon == null ? "" : " {" + icon + "}", button.isEnabled ? "" : " (disabled)", toggle && toggle.value ? " (on)" : ""));
                 }
-                else if (label && (go.transform.parent == null || !go.transform.parent.GetComponent<UIButton>()))
+                else if (label && !InButton(go))
                     text.AppendLine(Name(go, labelled) + ": " + label.text);
                 if (bar) text.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0}: {1:0.00}", Name(go, labelled), bar.value));
                 if (input) text.AppendLine(Name(go, labelled) + ": <" + input.value + ">");

@@ -15,6 +15,7 @@ namespace Host
             Engine.AddScene("Main", MainScene.Build);
             Engine.AddScene("Debug", MainScene.BuildDebug);
             Dialogs.Register();
+            Shop.Register();
             Assets.Register();
         }
     }

@@ -1,6 +1,8 @@
 // Stand-in for the UI kit's EventDelegate: a serializable call to a method of a script (kept as
-// target and method name, so Instantiate points it at the copy) or to any callback given in code.
+// target and method name, so Instantiate points it at the copy, with its parameters set as in
+// the editor) or to any callback given in code.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,8 +16,29 @@ public class EventDelegate
     [SerializeField] MonoBehaviour mTarget;
     [SerializeField] string mMethodName;
     [NonSerialized] Callback mCallback;
+    public Parameter[] parameters = new Parameter[0];
+
+    [Serializable]
+    public class Parameter
+    {
+        public string text;
+
+        public object value
+        {
+            get { return text; }
+            set { text = Convert.ToString(value, CultureInfo.InvariantCulture); }
+        }
+    }
 
     public EventDelegate() { }
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        mTarget = target;
+        mMethodName = methodName;
+        parameters = null;
+        parameters = Method().GetParameters().Select(p => new Parameter()).ToArray();
+    }
 
     public EventDelegate(Callback call)
     {
@@ -42,10 +65,20 @@ public class EventDelegate
             return;
         }
         if (!mTarget) return;
-        MethodInfo method = null;
-        for (var t = mTarget.GetType(); method == null && t != null; t = t.BaseType)
-            method = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-        method.Invoke(mTarget, null);
+        var method = Method();
+        var args = method.GetParameters().Select((p, i) => Convert.ChangeType(parameters[i].text, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        method.Invoke(mTarget, args);
+    }
+
+    MethodInfo Method()
+    {
+        for (var t = mTarget.GetType(); t != null; t = t.BaseType)
+        {
+            var method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                          .FirstOrDefault(m => m.Name == mMethodName && (parameters == null || m.GetParameters().Length == parameters.Length));
+            if (method != null) return method;
+        }
+        throw new MissingMethodException(mTarget.GetType().Name, mMethodName);
     }
 
     public static void Set(List<EventDelegate> list, Callback call)
