@@ -52,7 +52,7 @@ namespace Host
             go.layer = Layers.Plane;
             go.Add<SpriteRenderer>().size = new Vector2(1.5f, 0.6f);
             go.Add<BoxCollider2D>().size = new Vector2(1.2f, 0.5f);
-            go.Add<Rigidbody2D>().gravityScale = 0.3f;
+            go.Add<Rigidbody2D>().gravityScale = 0.15f;
             go.Add<PlaneController>()
               .With("JumpForce", 150f)
               .With("InitialForce", 250f)

@@ -16,6 +16,8 @@ namespace Host
             Engine.AddScene("Debug", MainScene.BuildDebug);
             Dialogs.Register();
             Shop.Register();
+            GameScenes.Register();
+            Units.Register();
             Assets.Register();
         }
     }

@@ -102,7 +102,7 @@ namespace Aircraft
             if (ShootTimer == null)
             {
                 // Created once and reused across activations.
-                ShootTimer = TimerManager.Create(MakeShot, ShootDelay, false);
+                ShootTimer = TimerManager.Create(MakeShot, ShootDelay, false, true);
             }
 
             // The random delay up to RestartDelay staggers units activated together.
