@@ -18,6 +18,7 @@ namespace Host
             Add(GUIElements.InternetNotAvailablePanel, InternetNotAvailable);
             Add(GUIElements.LegendaryUpgradePanel, LegendaryUpgrade);
             Add(GUIElements.YesNoPanel, YesNo);
+            Add(GUIElements.LeaderboardsPanel, Leaderboards);
         }
 
         static void Add(GUIElements gui, System.Func<GameObject> build)
@@ -107,6 +108,38 @@ namespace Host
             Button("Yes", root, view.OnYesClick, "YesLabel");
             view.With("NoButton", Button("No", root, view.OnNoClick, "NoLabel").gameObject);
             return root;
+        }
+
+        static GameObject Leaderboards()
+        {
+            var root = Node("LeaderboardsPanel");
+            var view = root.Add<LeaderboardsView>();
+            var loading = Node("Loading", root, false);
+            Localized("Text", loading, "LoadingLabel");
+            var notAvailable = Node("NotAvailable", root, false);
+            Localized("Text", notAvailable, "NotAvailableLabel");
+            var grid = Grid("Leaders", root);
+            grid.vertical = true;
+            var sample = LeaderSlot("Leader", root);
+            sample.gameObject.SetActive(false);
+            view.With("LoadingHolder", loading).With("NotAvailableHolder", notAvailable)
+                .With("SlotSample", sample).With("PlayerSlot", LeaderSlot("Player", root))
+                .With("ArrUp", Button("PageUp", root, view.OnArrowUpClick).gameObject)
+                .With("ArrDown", Button("PageDown", root, view.OnArrowDownClick).gameObject)
+                .With("Grid", grid);
+            Button("Close", root, view.Close, "CloseLabel");
+            return root;
+        }
+
+        static LeaderSlot LeaderSlot(string name, GameObject parent)
+        {
+            var go = Node(name, parent);
+            var vip = Sprite("VipIcon", go, "Vip").gameObject;
+            vip.SetActive(false);
+            return go.Add<LeaderSlot>().With("IdxLabel", Label("Rank", go)).With("NameLabel", Label("Name", go))
+                     .With("ScoreLabel", Label("Score", go)).With("Background", Sprite("Background", go, "Row").gameObject)
+                     .With("VipIcon", vip).With("PremiumColor", new Color(1f, 0.84f, 0f)).With("FirstFiveColor", new Color(0.8f, 0.8f, 1f))
+                     .With("UsualColor", Color.white);
         }
     }
 }

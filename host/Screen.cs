@@ -19,7 +19,8 @@ namespace Host
 
         public const string Help = "Commands: press NAME[#N] | set NAME[#N] VALUE | wait SECONDS | show | quit";
 
-        static IEnumerable<GameObject> Visible()
+        /// <summary>What is on screen, in hierarchy order.</summary>
+        public static IEnumerable<GameObject> Visible()
         {
             return Engine.SceneObjects.Where(g => g.transform.parent == null).SelectMany(Walk);
         }

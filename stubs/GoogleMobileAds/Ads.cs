@@ -64,13 +64,25 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : AdBase
     {
-        public static int Shown { get; private set; }
+        bool _showing;
+
+        /// <summary>Interstitials shown and not yet destroyed.</summary>
+        public static int Showing { get; private set; }
 
         public InterstitialAd(string adUnitId) { }
 
         public void Show()
         {
-            if (!IsDestroyed) Shown++;
+            if (IsDestroyed || _showing) return;
+            _showing = true;
+            Showing++;
+        }
+
+        public override void Destroy()
+        {
+            if (_showing) Showing--;
+            _showing = false;
+            base.Destroy();
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Aircraft.Tests
 
         public void Dispose()
         {
+            Engine.Run(0.1f);
             Assert.Empty(Engine.Errors);
             Engine.Reset();
             Directory.Delete(Engine.DataPath, true);
@@ -65,7 +66,7 @@ namespace Aircraft.Tests
         /// <summary>The text of the n-th shown label of that name.</summary>
         protected static string Text(string name, int n = 1)
         {
-            return Engine.SceneObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<UILabel>()).Where(l => l).ElementAt(n - 1).text;
+            return Host.Screen.Visible().Where(g => g.name == name).Select(g => g.GetComponent<UILabel>()).Where(l => l).ElementAt(n - 1).text;
         }
 
         /// <summary>The text shown on a button.</summary>
