@@ -100,7 +100,6 @@ namespace UnityEngine
 
         public static void Step()
         {
-            Time.frameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (var op in Loads.ToList()) op.Tick();
@@ -297,7 +296,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
     }
 
     public enum SystemLanguage

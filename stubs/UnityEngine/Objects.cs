@@ -300,7 +300,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return Children.Count; } }
         public Transform GetChild(int index) { return Children[index]; }
         public IEnumerator GetEnumerator() { return Children.ToList().GetEnumerator(); }
 
@@ -311,7 +310,7 @@ namespace UnityEngine
             _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }

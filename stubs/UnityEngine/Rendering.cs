@@ -8,7 +8,7 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         /// <summary>Size of the drawn art in local units; art itself is a blank placeholder.</summary>
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal bool Visible;
 
         public Bounds bounds
@@ -91,11 +91,10 @@ namespace UnityEngine
         public float pitch = 1f;
         public AudioClip clip;
         public bool isPlaying { get; private set; }
-        public AudioClip LastOneShot { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { LastOneShot = oneShot; }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 
     public class ParticleSystem : Component
@@ -123,7 +122,6 @@ namespace UnityEngine
         readonly System.Collections.Generic.Dictionary<string, bool> _bools = new System.Collections.Generic.Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { _bools[name] = value; }
-        public bool GetBool(string name) { bool v; return _bools.TryGetValue(name, out v) && v; }
         public void Play(string state) { State = state; }
     }
 

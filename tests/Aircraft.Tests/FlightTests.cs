@@ -157,6 +157,27 @@ namespace Aircraft.Tests
         }
 
         [Fact]
+        public void PlaneLeftAloneFallsAndDiesOnTheGround()
+        {
+            Fly();
+            var camera = Camera.main;
+            Engine.Run(5f);
+            Assert.False(Plane.IsAlive);
+            Assert.Null(camera.transform.parent);
+        }
+
+        [Fact]
+        public void BackgroundFollowsTheCameraAtItsOwnHeight()
+        {
+            Fly();
+            var background = Engine.SceneObjects.First(g => g.name == "Background");
+            var y = background.transform.position.y;
+            Engine.Run(2f);
+            Assert.True(background.transform.position.x > 3f);
+            Assert.Equal(y, background.transform.position.y, 3);
+        }
+
+        [Fact]
         public void WalkersWalkAimAndFire()
         {
             Fly();

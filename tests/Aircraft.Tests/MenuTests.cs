@@ -205,5 +205,19 @@ namespace Aircraft.Tests
             Assert.Equal(12, (int) Prefs.Fuel);
             Assert.Equal(4, (int) Prefs.BombsAmount[BombType.Second]);
         }
+
+        [Fact]
+        public void DebugPanelStartsTheGameInTheChosenEraWithTheTypedFlights()
+        {
+            Prefs.AddPlaneToCollection(PlaneType.Plane1);
+            Start("Debug");
+            Press("Third#1");
+            Set("FlightsInput", "7");
+            Press("StartGame");
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(GameMaster.Plane);
+            Assert.Equal(Era.Third, Prefs.CurrentEra);
+            Assert.Equal(7, Prefs.GetCurrentFlights());
+        }
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Aircraft.UI
 {
     /// <summary>
-    /// Builds one button per bomb type except Base and None from a hidden template and keeps a single one
-    /// selected, mirrored into UserPrefs.SpecialBomb.
+    /// Builds one button per bomb type except Base and None from a hidden template and keeps a
+    /// single one selected, mirrored into UserPrefs.SpecialBomb.
     /// </summary>
     public class BombSelectionView : MonoBehaviour
     {
