@@ -59,7 +59,9 @@ namespace Aircraft.Tests
             Fly();
             Assert.Equal(11f, Plane.MaxHealth);
             Assert.Same(Plane.transform, Camera.main.transform.parent);
-            Assert.Same(Plane.transform, GameObject.FindGameObjectWithTag(Constants.MusicPlayerTag).transform.parent);
+            var music = GameObject.FindGameObjectWithTag(Constants.MusicPlayerTag);
+            Assert.Same(Plane.transform, music.transform.parent);
+            Assert.StartsWith("Battle", music.GetComponent<AudioSource>().clip.name);
 
             Assert.True(Camera.main.fieldOfView > 60f);
 

@@ -42,11 +42,14 @@ namespace Aircraft.Tests
             Press("Exit");
             Assert.Equal(1f, music.volume, 3);
 
+            var sound = PoolManager.Get<SoundController>(Resources.Load<GameObject>("Sounds/Shot")).GetComponent<AudioSource>();
             Press("Options");
             Set("SoundBar", "0.5");
             Set("MusicBar", "0.3");
             Press("Accept");
             Assert.Equal(0.5f, Prefs.SoundVolume, 3);
+            Assert.Equal(0.5f, sound.volume, 3);
+            Assert.Equal("Menu", music.clip.name);
             Assert.Equal(0.3f, music.volume, 3);
             Assert.Contains("\"SoundVolume\":0.5", JsonDotNetConverter.From(Prefs));
         }
