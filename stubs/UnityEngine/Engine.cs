@@ -212,7 +212,7 @@ namespace UnityEngine
                     b.Send("OnDestroy");
                 }
                 c.Destroyed = true;
-                StopCoroutinesOf(b);
+                if (b != null) StopCoroutines(b);
                 c.gameObject.Components.Remove(c);
                 return;
             }
@@ -228,11 +228,6 @@ namespace UnityEngine
                 Objects.Remove(g);
             }
             if (go.transform.parent != null) go.transform.parent.Children.Remove(go.transform);
-        }
-
-        static void StopCoroutinesOf(MonoBehaviour b)
-        {
-            if (b != null) StopCoroutines(b);
         }
 
         internal static void LoadScene(string name, LoadSceneMode mode)

@@ -47,8 +47,7 @@ namespace Aircraft.Tests
             Assert.Equal("Loader", SceneManager.GetActiveScene().name);
             Assert.False(Shows("LoadingScreen"));
             Assert.Equal(PlaneType.Plane3, Plane.Type);
-            var tiles = Object.FindObjectOfType<SceneController>() ? Engine.SceneObjects.Where(g => g.activeInHierarchy && g.GetComponent<SceneTile>()).ToList() : null;
-            Assert.Equal(2, tiles.Count);
+            Assert.Equal(2, Engine.SceneObjects.Count(g => g.activeInHierarchy && g.GetComponent<SceneTile>()));
         }
 
         [Fact]
