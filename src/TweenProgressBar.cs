@@ -29,8 +29,8 @@ public class TweenProgressBar : MonoBehaviour
   private void Awake()
   {
     Bar = GetComponent<UIProgressBar>();
-    // The timer is created once, using the duration set at Awake.
-    _timer = TimerManager.Create(null, LerpDuration);
+    // The timer is created once, using the duration set at Awake, and reused by every tween.
+    _timer = TimerManager.Create(null, LerpDuration, false);
     _timer.OnTick = OnTimerTick;
     EventDelegate.Set(Bar.onChange, OnBarChange);
   }

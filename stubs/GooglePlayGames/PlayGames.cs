@@ -1,6 +1,7 @@
 // Stand-in for the games-service SDK: sign-in of one local player, a leaderboard that keeps the
-// scores reported to it, ranks and pages them, the profiles of its players, and saved games kept
-// as files under Engine.DataPath by name. Answers arrive on a later frame, as the service's do.
+// best scores reported to it in a file, ranks and pages them, the profiles of its players, and
+// saved games kept as files under Engine.DataPath by name. Answers arrive on a later frame, as
+// the service's do.
 // Only a test's own call adds another player's score or makes sign-in fail.
 using System;
 using System.Collections.Generic;
@@ -52,7 +53,16 @@ namespace GooglePlayGames
         {
             _localUser = new LocalUser(this);
             Players[LocalPlayerId] = new Profile {id = LocalPlayerId, userName = Environment.UserName};
+            if (!File.Exists(BoardPath)) return;
+            foreach (var fields in File.ReadAllLines(BoardPath).Select(line => line.Split('\t')))
+            {
+                if (fields[0] != LocalPlayerId) Players[fields[0]] = new Profile {id = fields[0], userName = fields[1]};
+                Best[fields[0]] = long.Parse(fields[2]);
+            }
         }
+
+        /// <summary>The leaderboard's file: a line of id, name and best score per player.</summary>
+        string BoardPath { get { return Path.Combine(_dataPath, "Leaderboard.tsv"); } }
 
         /// <summary>One service per data folder, so a run with a new folder meets a new service.</summary>
         public static PlayGamesPlatform Instance
@@ -94,7 +104,12 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (Authenticated && (!Best.ContainsKey(LocalPlayerId) || Best[LocalPlayerId] < score)) Best[LocalPlayerId] = score;
+            if (Authenticated && (!Best.ContainsKey(LocalPlayerId) || Best[LocalPlayerId] < score))
+            {
+                Best[LocalPlayerId] = score;
+                Directory.CreateDirectory(_dataPath);
+                File.WriteAllLines(BoardPath, Best.Select(p => p.Key + "\t" + Players[p.Key].userName + "\t" + p.Value));
+            }
             var ok = Authenticated;
             Later(() => callback(ok));
         }

@@ -45,6 +45,7 @@ public class UIProgressBar : MonoBehaviour
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] float mValue = 1f;
+    bool mStarted;
 
     /// <summary>Clamped to 0..1; a change runs every onChange delegate, also one made by a handler.</summary>
     public float value
@@ -57,6 +58,15 @@ public class UIProgressBar : MonoBehaviour
             mValue = v;
             EventDelegate.Execute(onChange);
         }
+    }
+
+    /// <summary>Runs onChange once at the end of the bar's first frame, after the scripts that
+    /// attach its handlers have started.</summary>
+    void LateUpdate()
+    {
+        if (mStarted) return;
+        mStarted = true;
+        EventDelegate.Execute(onChange);
     }
 }
 

@@ -29,7 +29,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         /// <summary>Where PlayerPrefs and other saved files live.</summary>
-        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Aircraft");
+        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Aircraft");
 
         public static void AddScene(string name, Action build) { Scenes[name] = build; }
         public static void AddResource(string path, Func<Object> build) { Builders[path] = build; }
@@ -309,7 +309,9 @@ namespace UnityEngine
         public static bool isEditor { get; set; }
         public static int targetFrameRate { get; set; }
         public static bool IsQuitting { get; internal set; }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>The machine's own network state; a test may set it.</summary>
+        public static NetworkReachability internetReachability { get; set; } = System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()
+            ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
         public static SystemLanguage systemLanguage
         {

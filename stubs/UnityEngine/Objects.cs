@@ -120,6 +120,7 @@ namespace UnityEngine
 
         internal void SendDisable()
         {
+            foreach (var body in Components.OfType<Rigidbody2D>()) body.PendingPosition = null;
             foreach (var b in Components.OfType<MonoBehaviour>().ToList())
             {
                 Engine.StopCoroutines(b);

@@ -32,7 +32,11 @@ namespace Aircraft.Tests
 
         static T Place<T>(string prefab, float x) where T : Unit
         {
-            var unit = PoolManager.Get<T>(Resources.Load<GameObject>(prefab));
+            return Place(PoolManager.Get<T>(Resources.Load<GameObject>(prefab)), x);
+        }
+
+        static T Place<T>(T unit, float x) where T : Unit
+        {
             unit.Initialize(0.5f, new GoSpline(new[] {new Vector3(x - 2, -2.5f), new Vector3(x - 1, -2.5f), new Vector3(x + 1, -2.5f), new Vector3(x + 2, -2.5f)}), 0);
             return unit;
         }
@@ -188,6 +192,21 @@ namespace Aircraft.Tests
             Engine.Run(6f);
             Assert.NotEqual(start, walker.transform.position.x);
             Assert.Contains(Engine.SceneObjects, g => g.GetComponent<Projectile>());
+        }
+
+        [Fact]
+        public void PooledWalkerStaysWhereItIsPlacedAgain()
+        {
+            Fly();
+            Hover();
+            var x = Plane.transform.position.x;
+            var walker = Place<Unit>("Units/Soldier", x + 5);
+            walker.MovenOnSpline(0.6f);
+            PoolManager.Add(walker.gameObject);
+            PoolManager.Remove(walker.gameObject);
+            Place(walker, x + 20);
+            Engine.Run(0.1f);
+            Assert.True(walker.transform.position.x > x + 15);
         }
 
         [Fact]

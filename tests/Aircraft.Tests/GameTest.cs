@@ -27,6 +27,7 @@ namespace Aircraft.Tests
             MainMenuPanelView.RequireAds = false;
             MainMenuPanelView.RequireShop = false;
             Utils.InternetChecked = false;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Debug.Quiet = true;
         }
 
@@ -45,6 +46,23 @@ namespace Aircraft.Tests
         {
             Engine.Start(scene);
             Engine.Run(0.1f);
+        }
+
+        /// <summary>Ends this run and starts the game again, as a second start of the program would:
+        /// the same files, nothing kept in memory.</summary>
+        protected static void Restart(string scene)
+        {
+            var before = Engine.DataPath;
+            Assert.Empty(Engine.Errors);
+            Engine.Reset();
+            Engine.DataPath = before + "-again";
+            UserPrefs.Clear();
+            Directory.Delete(Engine.DataPath, true);
+            Directory.Move(before, Engine.DataPath);
+            PlayerPrefs.Reload();
+            PoolManager.Clear();
+            Utils.InternetChecked = false;
+            Start(scene);
         }
 
         protected static void Press(string name)

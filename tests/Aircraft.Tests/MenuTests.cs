@@ -37,6 +37,7 @@ namespace Aircraft.Tests
             Start("Main");
             var music = Find<MusicPlayer>().GetComponent<AudioSource>();
             Press("Options");
+            Assert.Equal("100", Text("Music"));
             Set("MusicBar", "0.4");
             Assert.Equal(0.4f, music.volume, 3);
             Press("Exit");
@@ -52,6 +53,9 @@ namespace Aircraft.Tests
             Assert.Equal("Menu", music.clip.name);
             Assert.Equal(0.3f, music.volume, 3);
             Assert.Contains("\"SoundVolume\":0.5", JsonDotNetConverter.From(Prefs));
+            Press("Options");
+            Assert.Equal("50", Text("Sound"));
+            Assert.Equal("30", Text("Music"));
         }
 
         [Fact]
@@ -101,18 +105,11 @@ namespace Aircraft.Tests
         public void NoInternetDialogShowsOncePerRun()
         {
             Application.internetReachability = NetworkReachability.NotReachable;
-            try
-            {
-                Start("Main");
-                Assert.True(Shows("InternetNotAvailablePanel(Clone)"));
-                Press("Accept");
-                Start("Main");
-                Assert.False(Shows("InternetNotAvailablePanel(Clone)"));
-            }
-            finally
-            {
-                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            }
+            Start("Main");
+            Assert.True(Shows("InternetNotAvailablePanel(Clone)"));
+            Press("Accept");
+            Start("Main");
+            Assert.False(Shows("InternetNotAvailablePanel(Clone)"));
         }
 
         [Fact]
@@ -212,7 +209,6 @@ namespace Aircraft.Tests
         [Fact]
         public void DebugPanelStartsTheGameInTheChosenEraWithTheTypedFlights()
         {
-            Prefs.AddPlaneToCollection(PlaneType.Plane1);
             Start("Debug");
             Press("Third#1");
             Set("FlightsInput", "7");

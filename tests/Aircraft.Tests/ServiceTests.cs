@@ -32,6 +32,13 @@ namespace Aircraft.Tests
             Assert.Equal("700", Text("Score"));
             Assert.Equal("Ann", Text("Name", 2));
             Assert.Equal("500", Text("Score", 2));
+            Press("PageDown");
+            Assert.False(Shows("Loading"));
+
+            Restart("Main");
+            Press("Leaders");
+            Assert.Equal("700", Text("Score"));
+            Assert.Equal("Ann", Text("Name", 2));
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace Aircraft.Tests
             Press("Plus");
             Press("Plus");
             Assert.Equal("3", Text("Count"));
+            Assert.Equal(0.3f, Find<TweenProgressBar>().Value, 3);
             Press("Accept");
             Assert.Equal(8, (int) Prefs.Fuel);
             Assert.Equal(140, (int) Prefs.CommonMoney);
@@ -80,6 +81,7 @@ namespace Aircraft.Tests
         public void LevelLockedPlaneIsBoughtForPremiumMoneyAndSelected()
         {
             OpenShop("PlanesTab");
+            Assert.Contains("| 15 | Armor | 12 | Fuel | 11 | Speed {Plane2Gray}", Screen);
             Press("PlaneSlot(Clone)#1");
             Press("Yes");
             Assert.True(Prefs.HasPlane(PlaneType.Plane2));

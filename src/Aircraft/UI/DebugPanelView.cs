@@ -180,6 +180,7 @@ namespace Aircraft.UI
             // Flights are written and saved before the scene load so the game scene reads the
             // edited value.
             ApplyFlights();
+            UserPrefs.Instance.AddPlaneToCollection(UserPrefs.Instance.SelectedPlane);
             UserPrefs.Instance.Save();
             SceneManager.LoadScene("Game");
         }

@@ -117,6 +117,9 @@ namespace Aircraft.UI
             // Clicks are ignored until the requested page arrives.
             if (_isLoading)
                 return;
+            // A step toward a page that Leaderboarder doesn't have is ignored.
+            if (step > 0 ? !Leaderboarder.Instance.HasNextPage() : !Leaderboarder.Instance.HasPrevPage())
+                return;
 
             Leaderboarder.Instance.ShiftPage(step);
             SetLoadingVisible(true);
@@ -130,7 +133,7 @@ namespace Aircraft.UI
 
         public void OnArrowUpClick()
         {
-            // Pages move by PageSize entries; the bounds are left to Leaderboarder.
+            // Pages move by PageSize entries; Shift ignores a step past the first or last page.
             Shift(-PageSize);
         }
 

@@ -35,9 +35,11 @@ namespace Aircraft.UI
 
       PropertySample.gameObject.SetActive(false);
 
-      // Adds one cloned label row for each PlaneProperty value.
+      // Adds one cloned label row for each PlaneProperty value except None.
       foreach (PlaneProperty prop in Enum.GetValues(typeof (PlaneProperty)))
       {
+        if (prop == PlaneProperty.None)
+          continue;
         GameObject propertyLabelGo = NGUITools.AddChild(ProperyGrid.gameObject, PropertySample.gameObject);
         propertyLabelGo.SetActive(true);
 
