@@ -19,8 +19,14 @@ namespace Aircraft.Tests
         protected GameTest()
         {
             World.Register();
+            NewRun(Path.Combine(Path.GetTempPath(), "aircraft-tests", Guid.NewGuid().ToString("N")));
+        }
+
+        /// <summary>Nothing kept in memory from an earlier run; progress and settings read from dataPath.</summary>
+        static void NewRun(string dataPath)
+        {
             Engine.Reset();
-            Engine.DataPath = Path.Combine(Path.GetTempPath(), "aircraft-tests", Guid.NewGuid().ToString("N"));
+            Engine.DataPath = dataPath;
             PlayerPrefs.Reload();
             UserPrefs.Clear();
             PoolManager.Clear();
@@ -54,14 +60,10 @@ namespace Aircraft.Tests
         {
             var before = Engine.DataPath;
             Assert.Empty(Engine.Errors);
-            Engine.Reset();
-            Engine.DataPath = before + "-again";
-            UserPrefs.Clear();
+            NewRun(before + "-again");
             Directory.Delete(Engine.DataPath, true);
             Directory.Move(before, Engine.DataPath);
             PlayerPrefs.Reload();
-            PoolManager.Clear();
-            Utils.InternetChecked = false;
             Start(scene);
         }
 
