@@ -1,5 +1,6 @@
 // Stand-in for the UI kit's widgets, buttons, bars, toggles, inputs, layout and tweens: called
 // members only. Nothing is drawn; the state is what a screen would show.
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -45,7 +46,6 @@ public class UIProgressBar : MonoBehaviour
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] float mValue = 1f;
-    bool mStarted;
 
     /// <summary>Clamped to 0..1; a change runs every onChange delegate, also one made by a handler.</summary>
     public float value
@@ -62,10 +62,11 @@ public class UIProgressBar : MonoBehaviour
 
     /// <summary>Runs onChange once at the end of the bar's first frame, after the scripts that
     /// attach its handlers have started.</summary>
-    void LateUpdate()
+    void Start() { StartCoroutine(NotifyAtEndOfFrame()); }
+
+    IEnumerator NotifyAtEndOfFrame()
     {
-        if (mStarted) return;
-        mStarted = true;
+        yield return new WaitForEndOfFrame();
         EventDelegate.Execute(onChange);
     }
 }
