@@ -21,7 +21,7 @@ public class AdsManager
 
        _bannerView.OnAdLoaded += HandleAdLoaded;
         _bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
-        _bannerView.OnAdLoaded += HandleAdOpened;
+        _bannerView.OnAdOpening += HandleAdOpened;
         _bannerView.OnAdClosed += HandleAdClosed;
         _bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
 

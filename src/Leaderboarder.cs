@@ -113,9 +113,9 @@ public class Leaderboarder : MonoBehaviour
         }
         else
         {
-            // On a device, a failed sign-in retries silently and re-enters this method with the
-            // result.
-            PlayGamesPlatform.Instance.Authenticate(ProcessAuthentication, true);
+            // On a device, a failed sign-in is retried once, silently; only a success re-enters
+            // this method.
+            PlayGamesPlatform.Instance.Authenticate(success => { if (success) ProcessAuthentication(true); }, true);
         }
     }
 

@@ -179,12 +179,12 @@ public class TimerManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Clears only running timers. Timers created this frame are still in TimersToAdd and join on
-    /// the next Update.
+    /// Disposes only running timers; Update removes them after its loop, so a timer callback may
+    /// call this. Timers created this frame are still in TimersToAdd and join on the next Update.
     /// </summary>
     public static void DisposeAll()
     {
-        Instance.Timers.Clear();
+        Instance.Timers.ForEach(timer => timer.Dispose());
 
     }
 }

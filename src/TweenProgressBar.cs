@@ -41,7 +41,9 @@ public class TweenProgressBar : MonoBehaviour
   /// <param name="newValue"></param>
   public void SetValue(float newValue)
   {
-    // Setting the bar value raises onChange, which clamps it and dispatches the signal.
+    // Setting the bar value raises onChange, which clamps it and dispatches the signal. A running
+    // tween is stopped so its next tick doesn't overwrite the value.
+    _timer.Stop();
     Bar.value = newValue;
   }
 
@@ -74,11 +76,11 @@ public class TweenProgressBar : MonoBehaviour
 
   private void OnBarChange()
   {
-    // Writing the clamped value raises onChange again, which then passes straight through to
-    // dispatch.
+    // Writing the clamped value raises onChange again, and that inner call dispatches it.
     if (Bar.value < MinValue)
     {
       Bar.value = MinValue;
+      return;
     }
     OnBarChangeSignal.Dispatch(Bar.value);
   }

@@ -36,6 +36,8 @@ namespace Aircraft
                     onActivationEnd();
             };
 
+            if (_deactivationTimer != null)
+                _deactivationTimer.Dispose();
             _deactivationTimer = TimerManager.CreateAndStart(Callback, duration, true);
         }
 

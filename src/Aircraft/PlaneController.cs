@@ -369,7 +369,7 @@ namespace Aircraft {
 
             float lerpValue = RotationCurve.Evaluate(_rotationStep);
 
-            var angle = Mathf.LerpAngle(base.transform.eulerAngles.z, eulers.z, lerpValue);
+            var angle = Mathf.Repeat(Mathf.LerpAngle(base.transform.eulerAngles.z, eulers.z, lerpValue), 360);
 
             // Angles between MaxRotationShift and 200 are treated as pitched up and clamped.
             // Angles from 200 to 360-MaxRotationShift are pitched down. With a shift of 3, the

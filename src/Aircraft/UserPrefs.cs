@@ -488,6 +488,7 @@ namespace Aircraft
 
     public static void LoadFromCloud()
     {
+      _isLoading = true;
       OpenSavedGame(GetFileName());
     }
 
@@ -535,20 +536,22 @@ namespace Aircraft
     }
 
     /// <summary>
-    /// The same callback serves saving and loading. _isSaving takes priority; the data is read only
-    /// while _isLoading is set, and otherwise a successful open does nothing.
+    /// The same callback serves saving and loading. _isSaving takes priority, except that while a
+    /// load is pending only the cloud file itself is written; the data is read only while
+    /// _isLoading is set, and otherwise a successful open does nothing. A failed open ends a save.
     /// </summary>
     protected static void OnGameOpened(SavedGameRequestStatus status, ISavedGameMetadata game)
     {
       if (status == SavedGameRequestStatus.Success)
       {
-        if (_isSaving)
+        if (_isSaving && (!_isLoading || game.Filename == GetFileName()))
           Instance.SaveToGame(game);
         else if (_isLoading) 
           LoadGameData(game);
       }
       else
       {
+        _isSaving = false;
         Debug.LogErrorFormat("Failed to open game from cloud. Status: {0}", status);
       }
     }

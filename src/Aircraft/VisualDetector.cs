@@ -61,6 +61,10 @@ namespace Aircraft {
         }
 
         protected void OnBecameVisible() {
+            if (_deactivationTimer != null) {
+                _deactivationTimer.Stop();
+            }
+
             OnVisibilityChangeSignal.Dispatch(true);
         }
 

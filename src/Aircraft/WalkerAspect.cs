@@ -110,7 +110,10 @@ namespace Aircraft
             if (Aimer)
                 Aimer.LookLerped(AimDuration, MakeShot, KeepMoving, CachedTransform.localScale.x, true);
             else
+            {
                 MakeShot();
+                KeepMoving();
+            }
         }
 
         public void KeepMoving()

@@ -277,6 +277,8 @@ namespace Aircraft.Tests
             Press("BaseBomb");
             Assert.True(Prefs.BombTutorialShown);
             Assert.False(Shows("TutorialCircle"));
+            Press("RestoreFuel");
+            Assert.False(Prefs.FuelTutorialShown);
             for (var i = 0; i < 9; i++) Press("Boost");
             Assert.True(Shows("TutorialCircle"));
             Press("RestoreFuel");

@@ -78,18 +78,36 @@ namespace Aircraft.Tests
         }
 
         [Fact]
-        public void CloudSaveLoadsBackThroughTheCloudButton()
+        public void FailedSignInOnADeviceIsRetriedOnceAndThenLeft()
         {
+            PlayGamesPlatform.SignInFails = true;
             StartMenu();
-            Prefs.SpendPremiumMoney(5);
             Engine.Run(0.1f);
+            PlayGamesPlatform.SignInFails = false;
+            Engine.Run(0.1f);
+            Assert.Null(Leaderboarder.Instance.Scores);
+        }
+
+        [Fact]
+        public void CloudSaveLoadsBackThroughLoadFromCloudAndTheCloudButton()
+        {
+            Prefs.Tutorial1Shown = true;
+            // Asked for before sign-in answers, this save fails; the one sign-in defers goes out at the next Save.
+            Prefs.AddPremiumMoney(5);
+            Start("Main");
+            Prefs.Save();
+            Engine.Run(0.1f);
+            Prefs.AddCommonMoney(300);
+            UserPrefs.LoadFromCloud();
+            Engine.Run(0.1f);
+            Assert.Equal(200, (int) Prefs.CommonMoney);
             Prefs.AddCommonMoney(300);
             Press("Options");
             Press("Cloud");
             Engine.Run(0.1f);
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Equal(200, (int) Prefs.CommonMoney);
-            Assert.Equal(20, (int) Prefs.PremiumMoney);
+            Assert.Equal(30, (int) Prefs.PremiumMoney);
             Assert.Equal("200", Text("CommonMoney"));
         }
 

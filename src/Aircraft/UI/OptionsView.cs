@@ -5,7 +5,7 @@ namespace Aircraft.UI
 {
     /// <summary>
     /// Settings dialog for volumes, language and cloud save. Music changes apply live and are
-    /// reverted on exit without saving.
+    /// reverted, without saving, when the dialog closes without Accept.
     /// </summary>
     public class OptionsView : DialogBase
     {
@@ -100,6 +100,7 @@ namespace Aircraft.UI
             }
 
             SoundPlayer.PlayButtonSound();
+            UserPrefs.Instance.MusicVolume = _originalMusicVolume;
 
             base.Close();
         }
@@ -130,8 +131,8 @@ namespace Aircraft.UI
 
         public void OnMusicChange()
         {
-            // Music volume is written live so the change is audible right away. OnExit restores
-            // the value captured at open.
+            // Music volume is written live so the change is audible right away. Close restores
+            // the value captured at open unless Accept took the new one.
             UserPrefs.Instance.MusicVolume = MusicBar.value;
             MusicLabel.text = Mathf.RoundToInt(MusicBar.value*100).ToString();
         }
@@ -161,7 +162,7 @@ namespace Aircraft.UI
             prefs.Language = _currentLang;
             Localizer.Refresh();
             prefs.SoundVolume = SoundBar.value;
-            prefs.MusicVolume = MusicBar.value;
+            _originalMusicVolume = prefs.MusicVolume = MusicBar.value;
             prefs.Save();
 
             if (!Utils.IsMainMenu())

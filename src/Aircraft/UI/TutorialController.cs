@@ -77,8 +77,7 @@ namespace Aircraft.UI
     private void OnBombPressed()
     {
       EventDelegate.Remove(BombBtn.onClick, OnBombPressed);
-      // The fuel circle shows at once after the bomb step, and HideCircle below hides it again.
-      ShowFuelTutorial();
+      // The fuel tutorial waits in Update until fuel runs low, as in Start.
       UserPrefs.Instance.BombTutorialShown = true;
       UserPrefs.Instance.Save();
       HideCircle();
