@@ -142,7 +142,6 @@ namespace Aircraft.UI
             // Close resumes the game before the plane is killed, so the death runs in an unpaused
             // game.
             Close();
-            UserPrefs.Instance.MusicVolume = _originalMusicVolume;
 
             if (Utils.IsMainMenu())
             {
