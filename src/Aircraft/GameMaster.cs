@@ -175,7 +175,7 @@ namespace Aircraft
         void CreatePlane()
         {
             var prefab = (GameObject) Resources.Load("Planes/" + UserPrefs.Instance.SelectedPlane);
-            var initializedPlane = (GameObject) Instantiate(prefab);
+            var initializedPlane = Instantiate(prefab);
             initializedPlane.transform.position = PlaneInitialPosition;
             Plane = initializedPlane.GetComponent<PlaneController>();
             Plane.OnHealthChangedSignal.AddListener(PlaneHealthChangedSignal.Dispatch);

@@ -248,7 +248,7 @@ namespace Aircraft {
         private void InitSound() {
             // A per-plane copy of the sound prefab is made, so Kill disables this instance and not
             // the shared asset.
-            var sound = (GameObject)Instantiate(PlaneSound.gameObject, CachedTransform);
+            var sound = Instantiate(PlaneSound.gameObject, CachedTransform);
             sound.transform.localPosition = Vector3.zero;
             PlaneSound = sound.GetComponent<AudioSource>();
             _tweenPitch = sound.GetComponents<TweenPitch>();

@@ -170,7 +170,7 @@ namespace Aircraft.UI
         {
             var toggle = UIToggle.GetActiveToggle(BombToggleGroup);
             // Throws if no toggle in the group is active, since toggle would be null.
-            var bomb = (BombType)(int)Enum.Parse(typeof(BombType), toggle.name);
+            var bomb = (BombType)Enum.Parse(typeof(BombType), toggle.name);
             var amount = int.Parse(BombsAmountLabel.text);
             UserPrefs.Instance.AddBombs(bomb, amount);
         }
