@@ -74,9 +74,9 @@ namespace Aircraft.UI
             CreateChekboxes(BombGrid, BombToggleGroup, OnBombSet, check);
         }
 
-        private static void OnBombSet(BombType i)
+        private static void OnBombSet(BombType bomb)
         {
-            UserPrefs.Instance.SpecialBomb = i;
+            UserPrefs.Instance.SpecialBomb = bomb;
         }
 
         private void CreateEraSelection()
@@ -118,13 +118,13 @@ namespace Aircraft.UI
             where T : struct, IConvertible
         {
             UIToggle toggleToCheck = null;
-            foreach (T terrain in Enum.GetValues(typeof(T)))
+            foreach (T value in Enum.GetValues(typeof(T)))
             {
                 var button = CreateBtn(grid.gameObject);
                 // Copied per iteration so each click handler passes its own value.
-                var cachedTerrain = terrain;
-                EventDelegate.Set(button.onClick, () => onClick(cachedTerrain));
-                var btnName = terrain.ToString();
+                var cachedValue = value;
+                EventDelegate.Set(button.onClick, () => onClick(cachedValue));
+                var btnName = value.ToString();
                 button.GetComponentInChildren<UILabel>().text = btnName;
                 // The button name is the enum name; AddBombs parses it back with Enum.Parse.
                 button.name = btnName;
@@ -135,7 +135,7 @@ namespace Aircraft.UI
                 // exactly one is checked when any value matches.
                 toggle.Set(false);
 
-                if (toggleCheck(terrain))
+                if (toggleCheck(value))
                     toggleToCheck = toggle;
             }
 
