@@ -135,8 +135,7 @@ public class Leaderboarder : MonoBehaviour
         for (int i = 1; i < Scores.Length; ++i)
         {
             score = UnityEngine.Random.Range(0, score);
-            LeaderData data = new LeaderData(new PlayGamesScore(DateTime.Now, LeaderboardId, (ulong) (i + 1), (steps++).ToString(), (ulong) score, string.Empty)) {Name = string.Format("TestPlayer{0}", i)};
-            Scores[i] = data;
+            Scores[i] = new LeaderData(new PlayGamesScore(DateTime.Now, LeaderboardId, (ulong) (i + 1), (steps++).ToString(), (ulong) score, string.Empty)) {Name = string.Format("TestPlayer{0}", i)};
         }
     }
 

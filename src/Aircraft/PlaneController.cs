@@ -107,8 +107,7 @@ namespace Aircraft {
                 // The projectile is removed before damage is applied, so a plane killed by this
                 // hit still consumes it.
                 projectile.Kill();
-                var damage = projectile.Damage;
-                ApplyDamage(damage);
+                ApplyDamage(projectile.Damage);
             }
 
 
@@ -352,7 +351,6 @@ namespace Aircraft {
 
         private void AlignRotation() {
 
-            var curTransform = base.transform;
             // The motion since the last frame is scaled up to get a far look point; when there is
             // no forward motion the rotation is kept.
             var lookDirection = (CachedTransform.position - _lastLookPoint) * 100f;
@@ -363,13 +361,13 @@ namespace Aircraft {
             var lookPoint = CachedTransform.position + lookDirection;
             _lastLookPoint = CachedTransform.position;
 
-            var eulers = Utils.LookAt2D(curTransform, lookPoint, 0f).eulerAngles;
+            var eulers = Utils.LookAt2D(transform, lookPoint, 0f).eulerAngles;
      
             _rotationStep += Time.deltaTime * RotationLerpFactor;
 
             float lerpValue = RotationCurve.Evaluate(_rotationStep);
 
-            var angle = Mathf.Repeat(Mathf.LerpAngle(base.transform.eulerAngles.z, eulers.z, lerpValue), 360);
+            var angle = Mathf.Repeat(Mathf.LerpAngle(transform.eulerAngles.z, eulers.z, lerpValue), 360);
 
             // Angles between MaxRotationShift and 200 are treated as pitched up and clamped.
             // Angles from 200 to 360-MaxRotationShift are pitched down. With a shift of 3, the
@@ -386,7 +384,7 @@ namespace Aircraft {
 
             eulers.z = angle;
 
-            base.transform.eulerAngles = eulers;
+            transform.eulerAngles = eulers;
 
 
         }

@@ -113,9 +113,6 @@ namespace Aircraft
             // degrees.
             var angleShift = CachedTransform.localScale.x > 0 ? 180 : 0;
             CachedTransform.rotation = Utils.LookAt2D(CachedTransform, pointOnPath, angleShift);
-
-            var angles = CachedTransform.eulerAngles;
-            CachedTransform.eulerAngles = angles;
         }
 
         void InitializeLookRotation()

@@ -87,8 +87,7 @@ namespace Aircraft
             Vector3 vectorToTarget = targetPos - transf.position;
             // +1 means counterclockwise and -1 clockwise. Mathf.Sign returns 1 for zero, so a
             // target exactly ahead or behind turns counterclockwise.
-            float direction = Mathf.Sign(Vector3.Cross(faceDirecion, vectorToTarget).z);
-            return direction;
+            return Mathf.Sign(Vector3.Cross(faceDirecion, vectorToTarget).z);
         }
 
         public static bool IsPlayerTag(string tag)

@@ -99,10 +99,9 @@ namespace Aircraft.UI
 
         private void CreateSlots()
         {
-            var length = PageSize;
-            Slots = new LeaderSlot[length];
+            Slots = new LeaderSlot[PageSize];
 
-            for (var i = 0; i < length; i++)
+            for (var i = 0; i < PageSize; i++)
             {
                 Slots[i] = NGUITools.AddChild(Grid.gameObject, SlotSample.gameObject)
                                     .GetComponent<LeaderSlot>();
