@@ -179,8 +179,9 @@ public class TimerManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Disposes only running timers; Update removes them after its loop, so a timer callback may
-    /// call this. Timers created this frame are still in TimersToAdd and join on the next Update.
+    /// Disposes every timer already in the list; Update removes them after its loop, so a timer
+    /// callback may call this. Timers created this frame are still in TimersToAdd and join on the
+    /// next Update.
     /// </summary>
     public static void DisposeAll()
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Aircraft.UI
 {
   /// <summary>
-  ///   Helper for shop tutorial, that walks player through all shop elements one by one
+  ///   Helper for flight tutorial, that walks player through the boost, bomb and fuel buttons one by one
   /// </summary>
   public class TutorialController : MonoBehaviour
   {
